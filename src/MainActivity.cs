@@ -23,7 +23,7 @@ namespace Vizinhos
     [Activity(Label = "Vizinhos", MainLauncher = true, Icon = "@mipmap/icon")]
     public class MainActivity : Activity
     {
-		public static string ip_add = "server.example";
+		public static string ip_add = Environment.GetEnvironmentVariable("VIZINHOS_SERVER") ?? "server.example";
         public static string logged_user = "NULL";
         void ParseAndDisplay(JsonValue json)
         {
