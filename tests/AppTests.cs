@@ -172,7 +172,9 @@ public class AppTests : IDisposable
     public void AdicionarPutsTheOccurrenceOnTheMapAndOnTheServer()
     {
         new AppServer(port);
+        Send("ocorrencia=1&local=Praça Sete&tipo=assalto&lat=-19.9192&long=-43.9386&descricao=Roubo de celular");
         Start(typeof(UserPage));
+        Assert.True(Phone.WaitFor(() => UserPage.map.Markers.Count == 1));
         Phone.Menu("Adicionar");
         Phone.Check("frag2");
         Phone.Type("editText2", "Buraco na rua");
@@ -180,11 +182,24 @@ public class AppTests : IDisposable
         Phone.Click("button1");
         Assert.Equal("A ocorrência foi registrada com sucesso!", Phone.Dialog.Message);
         Assert.IsType<UserPage>(Phone.Top);
-        Assert.Equal(("Buraco na rua", -19.9227, -43.9434, 240f), Pin(UserPage.map.Markers.Single()));
+        Assert.Equal(("Buraco na rua", -19.9227, -43.9434, 240f), Pin(UserPage.map.Markers.Last()));
         AssertCamera(-19.9227, -43.9434, 18);
         Phone.Ok();
         Start(typeof(UserPage));
-        Assert.True(Phone.WaitFor(() => UserPage.map.Markers.Count == 1));
-        Assert.Equal(("Buraco na rua", -19.9227, -43.9434, 240f), Pin(UserPage.map.Markers[0]));
+        Assert.True(Phone.WaitFor(() => UserPage.map.Markers.Count == 2));
+        Assert.Equal(("Buraco na rua", -19.9227, -43.9434, 240f), Pin(UserPage.map.Markers.Last()));
+    }
+
+    [Theory]
+    [InlineData("529.982.247-25", "Você foi registrado com sucesso!")]
+    [InlineData("52998224725", "Você foi registrado com sucesso!")]
+    [InlineData("529.982.247-24", "CPF inválido!")]
+    [InlineData("111.111.111-11", "CPF inválido!")]
+    [InlineData("529.982.247-2", "CPF inválido!")]
+    public void RegisterSendsOnlyAValidCpf(string cpf, string message)
+    {
+        new AppServer(port);
+        Register("Ana Souza", cpf, "ana");
+        Assert.Equal(message, Phone.Dialog.Message);
     }
 }
