@@ -104,19 +104,27 @@ namespace Vizinhos
         {
             string digitos = cpf.Replace(".", "").Replace("-", "").Replace(" ", "");
             if (digitos.Length != 11 || digitos == new string(digitos[0], 11))
+            {
                 return false;
+            }
             foreach (char digito in digitos)
             {
                 if (digito < '0' || digito > '9')
+                {
                     return false;
+                }
             }
             for (int tamanho = 9; tamanho <= 10; tamanho++)
             {
                 int soma = 0;
                 for (int i = 0; i < tamanho; i++)
+                {
                     soma += (digitos[i] - '0') * (tamanho + 1 - i);
+                }
                 if (soma * 10 % 11 % 10 != digitos[tamanho] - '0')
+                {
                     return false;
+                }
             }
             return true;
         }
