@@ -39,7 +39,7 @@ namespace Android.App
 
     public class Activity : Context
     {
-        static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
+        internal static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
         internal readonly List<View> Views = new List<View>();
         internal readonly Menu Menu = new Menu();
 
@@ -239,9 +239,8 @@ namespace Android.Views
 
         public void Inflate(int menuRes, IMenu menu)
         {
-            XNamespace android = "http://schemas.android.com/apk/res/android";
             foreach (XElement item in activity.LoadResource("Menu", menuRes, "menu", "xml").Elements("item"))
-                ((Menu)menu).Items.Add(new MenuItem { Title = (string)item.Attribute(android + "title") });
+                ((Menu)menu).Items.Add(new MenuItem { Title = (string)item.Attribute(App.Activity.android + "title") });
         }
     }
 }
