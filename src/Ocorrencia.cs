@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Net;
 using System.Json;
 using System.IO;
+using System.Globalization;
 
 using Android.App;
 using Android.Content;
@@ -112,30 +113,44 @@ namespace Vizinhos
                     tipo = "acidente";
                 }
 
-                Geocoder geo = new Geocoder(this);
-                IList<Address> addresses = geo.GetFromLocationName(local.Text, 1);
-                addresses.ToList().ForEach(addr => { addlong = addr.Longitude; addlat = addr.Latitude; markerOpt1.SetPosition(new LatLng(addr.Latitude, addr.Longitude)); });
+                try
+                {
+                    Geocoder geo = new Geocoder(this);
+                    IList<Address> addresses = geo.GetFromLocationName(local.Text, 1);
+                    addresses.ToList().ForEach(addr => { addlong = addr.Longitude; addlat = addr.Latitude; markerOpt1.SetPosition(new LatLng(addr.Latitude, addr.Longitude)); });
 
-                markerOpt1.SetTitle(descricao);
+                    markerOpt1.SetTitle(descricao);
 
-                UserPage.map.AddMarker(markerOpt1);
+                    UserPage.map.AddMarker(markerOpt1);
 
-                LatLng latLng = new LatLng(addlat, addlong);
+                    LatLng latLng = new LatLng(addlat, addlong);
 
-                CameraPosition.Builder builder = CameraPosition.InvokeBuilder();
-                builder.Target(latLng);
-                builder.Zoom(18);
-                CameraPosition cameraPosition = builder.Build();
+                    CameraPosition.Builder builder = CameraPosition.InvokeBuilder();
+                    builder.Target(latLng);
+                    builder.Zoom(18);
+                    CameraPosition cameraPosition = builder.Build();
 
-                var cameraUpdate = CameraUpdateFactory.NewCameraPosition(cameraPosition);
+                    var cameraUpdate = CameraUpdateFactory.NewCameraPosition(cameraPosition);
 
-                UserPage.map.MoveCamera(cameraUpdate);
+                    UserPage.map.MoveCamera(cameraUpdate);
 
-                string url = "http://" + ip + "/app.php?ocorrencia=1&local=" + System.Uri.EscapeDataString(local.Text) + "&tipo=" + tipo + "&lat=" + addlat + "&long=" + addlong + "&descricao="  + System.Uri.EscapeDataString(des.Text);
-                JsonValue json = await FetchWeatherAsync(url);
-                // Populate the UI with the JSON data:
-                ParseAndDisplay(json);
-                OnBackPressed();
+                    string url = "http://" + ip + "/app.php?ocorrencia=1&local=" + System.Uri.EscapeDataString(local.Text) + "&tipo=" + tipo + "&lat=" + addlat.ToString(CultureInfo.InvariantCulture) + "&long=" + addlong.ToString(CultureInfo.InvariantCulture) + "&descricao="  + System.Uri.EscapeDataString(des.Text);
+                    JsonValue json = await FetchWeatherAsync(url);
+                    // Populate the UI with the JSON data:
+                    ParseAndDisplay(json);
+                }
+                catch (Exception)
+                {
+                    AlertDialog.Builder alert = new AlertDialog.Builder(this);
+                    alert.SetTitle("Erro!");
+                    alert.SetMessage("Erro ao registrar ocorrência!");
+                    alert.SetPositiveButton("Ok!", (senderAlert, args) => {
+                    });
+
+                    RunOnUiThread(() => {
+                        alert.Show();
+                    });
+                }
             };
         }
     }

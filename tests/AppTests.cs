@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -19,6 +20,7 @@ public class AppTests : IDisposable
         Phone.Reset();
         MainActivity.ip_add = "127.0.0.1:" + port;
         MainActivity.logged_user = "NULL";
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("pt-BR");
     }
 
     public void Dispose() => Assert.Null(Phone.Crash);
@@ -34,7 +36,7 @@ public class AppTests : IDisposable
         return port;
     }
 
-    void Send(string query) => new HttpClient().GetStringAsync($"http://127.0.0.1:{port}/app.php?{query}").Wait();
+    string Send(string query) => new HttpClient().GetStringAsync($"http://127.0.0.1:{port}/app.php?{query}").Result;
 
     static (string, double, double, float) Pin(Marker marker) => (marker.Title, marker.Position.Latitude, marker.Position.Longitude, marker.Hue);
 
@@ -181,13 +183,33 @@ public class AppTests : IDisposable
         Phone.Type("editText7", "Mercado Central");
         Phone.Click("button1");
         Assert.Equal("A ocorrência foi registrada com sucesso!", Phone.Dialog.Message);
-        Assert.IsType<UserPage>(Phone.Top);
+        Assert.IsType<Ocorrencia>(Phone.Top);
         Assert.Equal(("Buraco na rua", -19.9227, -43.9434, 240f), Pin(UserPage.map.Markers.Last()));
         AssertCamera(-19.9227, -43.9434, 18);
         Phone.Ok();
+        Assert.IsType<UserPage>(Phone.Top);
+        Assert.Contains("\"latitude\":\"-19.9227\",\"longitude\":\"-43.9434\"", Send("get_data=1"));
         Start(typeof(UserPage));
         Assert.True(Phone.WaitFor(() => UserPage.map.Markers.Count == 2));
         Assert.Equal(("Buraco na rua", -19.9227, -43.9434, 240f), Pin(UserPage.map.Markers.Last()));
+    }
+
+    [Fact]
+    public void AdicionarSaysWhenTheServerIsDownOrThePlaceIsUnknown()
+    {
+        Start(typeof(UserPage));
+        Phone.Menu("Adicionar");
+        Phone.Type("editText2", "Buraco na rua");
+        Phone.Type("editText7", "Mercado Central");
+        Phone.Click("button1");
+        Assert.Equal("Erro ao registrar ocorrência!", Phone.Dialog.Message);
+        Phone.Ok();
+        new AppServer(port);
+        Phone.Type("editText7", "Lugar Nenhum");
+        Phone.Click("button1");
+        Assert.Equal("Erro ao registrar ocorrência!", Phone.Dialog.Message);
+        Assert.IsType<Ocorrencia>(Phone.Top);
+        Assert.DoesNotContain("latitude", Send("get_data=1"));
     }
 
     [Theory]

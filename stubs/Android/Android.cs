@@ -69,7 +69,12 @@ namespace Android.App
 
         public virtual void OnBackPressed() => Finish();
 
-        public void Finish() => Phone.Activities.Remove(this);
+        public void Finish()
+        {
+            Phone.Activities.Remove(this);
+            if (Phone.Dialog?.Owner == this)
+                Phone.Dialog = null;
+        }
 
         public void FinishAffinity() => Phone.Activities.Clear();
 
@@ -125,11 +130,10 @@ namespace Android.App
         public class Builder
         {
             internal string Title, Message, Button;
+            internal readonly Context Owner;
             EventHandler<DialogClickEventArgs> positive;
 
-            public Builder(Context context)
-            {
-            }
+            public Builder(Context context) => Owner = context;
 
             public void SetTitle(string title) => Title = title;
 
