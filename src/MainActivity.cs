@@ -62,7 +62,7 @@ namespace Vizinhos
 
         // This method fetches JSON from the given URL
 
-		public async Task<JsonValue> FetchWeatherAsync (string url)
+		public async Task<JsonValue> FetchJsonAsync (string url)
 		{
 			// Create an HTTP web request using the URL:
             HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(new System.Uri(url));
@@ -103,7 +103,7 @@ namespace Vizinhos
                     string url = "http://" + ip_add + "/app.php?logar=1&login=" + System.Uri.EscapeDataString(user.Text) + "&senha=" + System.Uri.EscapeDataString(senha.Text);
                     try
                     {
-                        JsonValue json = await FetchWeatherAsync(url);
+                        JsonValue json = await FetchJsonAsync(url);
                         // Populate the UI with the JSON data:
                         ParseAndDisplay(json);
                     }

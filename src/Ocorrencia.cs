@@ -54,7 +54,7 @@ namespace Vizinhos
 
         // This method fetches JSON from the given URL
 
-        public async Task<JsonValue> FetchWeatherAsync(string url)
+        public async Task<JsonValue> FetchJsonAsync(string url)
         {
             // Create an HTTP web request using the URL:
             HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(new System.Uri(url));
@@ -135,7 +135,7 @@ namespace Vizinhos
                     UserPage.map.MoveCamera(cameraUpdate);
 
                     string url = "http://" + ip + "/app.php?ocorrencia=1&local=" + System.Uri.EscapeDataString(local.Text) + "&tipo=" + tipo + "&lat=" + addlat.ToString(CultureInfo.InvariantCulture) + "&long=" + addlong.ToString(CultureInfo.InvariantCulture) + "&descricao="  + System.Uri.EscapeDataString(des.Text);
-                    JsonValue json = await FetchWeatherAsync(url);
+                    JsonValue json = await FetchJsonAsync(url);
                     // Populate the UI with the JSON data:
                     ParseAndDisplay(json);
                 }

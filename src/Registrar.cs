@@ -42,7 +42,7 @@ namespace Vizinhos
                         var uri = "http://" + ip_add + "/app.php?registro=1&nome=" + Uri.EscapeDataString(nome.Text) + "&telefone=" + Uri.EscapeDataString(telefone.Text) + "&cpf=" + Uri.EscapeDataString(cpf.Text) + "&endereco=" + Uri.EscapeDataString(endereco.Text) + "&login=" + Uri.EscapeDataString(login.Text) + "&senha=" + Uri.EscapeDataString(senha.Text);
                         try
                         {
-                            var json = await FetchWeatherAsync(uri);
+                            var json = await FetchJsonAsync(uri);
 
                             ParseAndDisplay(json, login.Text);
                         }
@@ -170,7 +170,7 @@ namespace Vizinhos
 
         }
 
-        public async Task<JsonValue> FetchWeatherAsync(string url)
+        public async Task<JsonValue> FetchJsonAsync(string url)
         {
             // Create an HTTP web request using the URL:
             HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(new Uri(url));
