@@ -36,27 +36,22 @@ namespace Vizinhos
         private void CriarPinos(JsonValue json)
         {
             // Buffer for the Location data
-            Location[] records = null;
-
             var jsonlocations = JObject.Parse(json.ToString())["Locations"]["Location"];
-            records = jsonlocations.Select<JToken, UserPage.Location>((Func<JToken, UserPage.Location>)(location => new UserPage.Location()
+            List<Location> list = jsonlocations.Select(location => new Location()
             {
                 titulo = (string)location["descricao"],
                 tipo = (string)location["tipo"],
                 latitude = (string)location["latitude"],
                 longitude = (string)location["longitude"]
-            })).ToArray<UserPage.Location>();
-            List<UserPage.Location> list = ((IEnumerable<UserPage.Location>)records).ToList<UserPage.Location>();
+            }).ToList();
 
 
-            foreach (UserPage.Location record in list)
+            foreach (Location record in list)
             {
 
                 MarkerOptions markerOpt1 = new MarkerOptions();
-                string titulo;
-                string tipo;
-                titulo = record.titulo;
-                tipo = record.tipo;
+                string titulo = record.titulo;
+                string tipo = record.tipo;
                 var latitude = Convert.ToDouble(record.latitude.Replace(".", ","), new CultureInfo("pt-BR"));
                 var longitude = Convert.ToDouble(record.longitude.Replace(".", ","), new CultureInfo("pt-BR"));
 
