@@ -162,17 +162,17 @@ namespace Vizinhos
             var lagoinha = new LatLng(-19.931383, -43.937812);
 
             //Variável de posição de câmera 
-            var cameraPosition = CameraPosition.InvokeBuilder();
+            var builder = CameraPosition.InvokeBuilder();
             //Colocando o target dela na posição definida
-            cameraPosition.Target(lagoinha);
+            builder.Target(lagoinha);
             //Colocando o Zoom da câmera ao abrir
-            cameraPosition.Zoom(15);
+            builder.Zoom(15);
 
             //Construindo a câmera
-            var cameraPosition2 = cameraPosition.Build();
+            var cameraPosition = builder.Build();
 
             //Criando variável de posição de câmera para update
-            var cameraUpdate = CameraUpdateFactory.NewCameraPosition(cameraPosition2);
+            var cameraUpdate = CameraUpdateFactory.NewCameraPosition(cameraPosition);
 
             //Null check do map
             if (map != null)
