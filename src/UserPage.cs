@@ -56,12 +56,12 @@ namespace Vizinhos
                 var longitude = Convert.ToDouble(record.longitude.Replace(".", ","), new CultureInfo("pt-BR"));
 
                 if (tipo == "assalto")
-                    markerOpt1.SetIcon(BitmapDescriptorFactory.DefaultMarker(0));
+                    markerOpt1.SetIcon(BitmapDescriptorFactory.DefaultMarker(BitmapDescriptorFactory.HueRed));
                 else
                     if (tipo == "infraestrutura")
-                    markerOpt1.SetIcon(BitmapDescriptorFactory.DefaultMarker(240));
+                    markerOpt1.SetIcon(BitmapDescriptorFactory.DefaultMarker(BitmapDescriptorFactory.HueBlue));
                 else
-                    markerOpt1.SetIcon(BitmapDescriptorFactory.DefaultMarker(60));
+                    markerOpt1.SetIcon(BitmapDescriptorFactory.DefaultMarker(BitmapDescriptorFactory.HueYellow));
 
                 markerOpt1.SetPosition(new LatLng(latitude, longitude));
                 markerOpt1.SetTitle(titulo);
