@@ -36,7 +36,7 @@ namespace Vizinhos
                 string ip_add = MainActivity.ip_add;
                 if (nome.Text.Length > 2 && telefone.Text.Length > 2 && cpf.Text.Length > 2 && endereco.Text.Length > 2 && login.Text.Length > 2 && senha.Text.Length > 2)
                 {
-                    if (checka_cpf(Convert.ToString(cpf.Text)))
+                    if (checka_cpf(cpf.Text))
                     {
 
                         var uri = "http://" + ip_add + "/app.php?registro=1&nome=" + Uri.EscapeDataString(nome.Text) + "&telefone=" + Uri.EscapeDataString(telefone.Text) + "&cpf=" + Uri.EscapeDataString(cpf.Text) + "&endereco=" + Uri.EscapeDataString(endereco.Text) + "&login=" + Uri.EscapeDataString(login.Text) + "&senha=" + Uri.EscapeDataString(senha.Text);
@@ -46,12 +46,12 @@ namespace Vizinhos
 
                             ParseAndDisplay(json, login.Text);
                         }
-                        catch (Exception sla)
+                        catch (Exception ex)
                         {
                             var alert = new AlertDialog.Builder(this);
                             alert.SetTitle("Erro!");
 
-                            alert.SetMessage("O servidor não responde, tente novamente mais tarde.\nErro: " + Convert.ToString(sla));
+                            alert.SetMessage("O servidor não responde, tente novamente mais tarde.\nErro: " + ex);
 
                             alert.SetPositiveButton("Ok!", (senderAlert, args) =>
                             {
