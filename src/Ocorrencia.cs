@@ -24,8 +24,8 @@ namespace Vizinhos
     {
         void ParseAndDisplay(JsonValue json)
         {
-            JsonValue ParseJSON = json["registro"];
-            if(ParseJSON == "Sucesso"){
+            JsonValue RegistroResult = json["registro"];
+            if(RegistroResult == "Sucesso"){
                 AlertDialog.Builder alert = new AlertDialog.Builder(this);
                 alert.SetTitle("Atenção!");
                 alert.SetMessage("A ocorrência foi registrada com sucesso!");

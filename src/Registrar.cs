@@ -131,8 +131,8 @@ namespace Vizinhos
 
         void ParseAndDisplay(JsonValue json, string login)
         {
-            var checklog = json["registro"];
-            if (checklog == "Sucesso")
+            var registroResult = json["registro"];
+            if (registroResult == "Sucesso")
             {
                 var alert = new AlertDialog.Builder(this);
                 alert.SetTitle("Parabéns!");
@@ -155,7 +155,7 @@ namespace Vizinhos
                 var alert = new AlertDialog.Builder(this);
                 alert.SetTitle("Erro!");
 
-                alert.SetMessage(Convert.ToString(checklog));
+                alert.SetMessage(Convert.ToString(registroResult));
 
                 alert.SetPositiveButton("Ok!", (senderAlert, args) =>
                 {
